@@ -99,6 +99,8 @@ public class LevelEditor : Singleton<LevelEditor>
     public void NewLevel()
     {
         var levelAsset = ScriptableObject.CreateInstance<Level>();
+        levelAsset.name = newName;
+        level = levelAsset;
     }
 
 
