@@ -8,7 +8,7 @@ using Xunit;
 // The scene and the engine's clock are one per process, as in Unity.
 [assembly: CollectionBehavior(DisableTestParallelization = true)]
 
-public class GameTests
+public class GameTests : IDisposable
 {
     private readonly StringWriter output = new StringWriter();
     private readonly string folder = Path.Combine(Path.GetTempPath(), Path.GetRandomFileName());
@@ -22,6 +22,11 @@ public class GameTests
             File.Copy(file, Path.Combine(folder, Path.GetFileName(file)));
         Console.SetOut(output);
         scene = new Scene(folder);
+    }
+
+    public void Dispose()
+    {
+        Directory.Delete(folder, true);
     }
 
     private void Do(params string[] commands)
