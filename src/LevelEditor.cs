@@ -90,6 +90,7 @@ public class LevelEditor : Singleton<LevelEditor>
             else
             {
                 InputGrid[point].tileType = TileType.Empty;
+                InputGrid[point].__UpdatePresentation(true);
             }
             i++;
         }

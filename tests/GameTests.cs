@@ -237,6 +237,9 @@ public class GameTests : IDisposable
         Assert.Equal(TileType.ChangeDirection_SW, Left(1, 0).TileType);
         Assert.Equal(TileType.ChangeDirection_SW, Right(1, 0).TileType);
         Assert.Equal(TileType.Empty, Tray(0).TileType);
+        scene.editor.level.inputGridData = new[] { TileType.Rotate_CW };
+        Do("load");
+        Assert.Equal(0, Tray(1).Frame);
     }
 
     [Fact]
