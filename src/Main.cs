@@ -123,11 +123,17 @@ public class Main : Singleton<Main>
 
     private void OnLeftClickImpl(PointyHexPoint point)
     {
-        // A tile can be placed only on a point that is empty and editable on both boards.
+        // A tile can be placed only on a point that is empty and editable on both boards; a
+        // portal needs its partner point -point so too.
         if (leftGrid.Grid[point].TileType == TileType.Empty &&
             rightGrid.Grid[point].TileType == TileType.Empty &&
             leftGrid.Grid[point].Editable &&
-            rightGrid.Grid[point].Editable)
+            rightGrid.Grid[point].Editable &&
+            (CurrentTileType != TileType.Portal ||
+             (leftGrid.Grid[-point].TileType == TileType.Empty &&
+              rightGrid.Grid[-point].TileType == TileType.Empty &&
+              leftGrid.Grid[-point].Editable &&
+              rightGrid.Grid[-point].Editable)))
         {
             if (rightGrid.Grid[point].TileType == TileType.Portal)
             {

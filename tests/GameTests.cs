@@ -127,7 +127,11 @@ public class GameTests : IDisposable
         Do("place 0 0", "tray 0 0", "place 0 0");
         Assert.Equal(TileType.ChangeDirection_NE, Left(0, 0).TileType);
         Assert.Equal(TileType.ChangeDirection_SW, Main.CurrentTileType);
+        Do("place 1 -1");
         Main.CurrentTileType = TileType.Portal;
+        Do("place -1 1");
+        Assert.Equal(TileType.ChangeDirection_SW, Left(1, -1).TileType);
+        Assert.Equal(TileType.Empty, Right(-1, 1).TileType);
         Do("place 1 1");
         Assert.Equal(TileType.Portal, Left(-1, -1).TileType);
         Assert.Equal(TileType.Portal, Right(-1, -1).TileType);
