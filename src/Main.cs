@@ -111,11 +111,16 @@ public class Main : Singleton<Main>
 
     private void OnRightClickImpl(PointyHexPoint point)
     {
-        // Returns a placed tile to the tray and clears it from both boards; this requires the
-        // point to be editable on both.
+        // Returns a placed tile to the tray and clears it from both boards, with a portal's
+        // partner at -point; this requires the point to be editable on both.
         if (leftGrid.Grid[point].Editable && rightGrid.Grid[point].Editable)
         {
             inputGrid.FirstEmptyTile().TileType = leftGrid.Grid[point].TileType;
+            if (leftGrid.Grid[point].TileType == TileType.Portal)
+            {
+                rightGrid.Grid[-point].TileType = TileType.Empty;
+                leftGrid.Grid[-point].TileType = TileType.Empty;
+            }
             leftGrid.Grid[point].TileType = TileType.Empty;
             rightGrid.Grid[point].TileType = TileType.Empty;
         }

@@ -146,6 +146,10 @@ public class GameTests : IDisposable
         Assert.Equal(TileType.Empty, Left(-1, 0).TileType);
         Assert.Equal(TileType.Empty, Right(-1, 0).TileType);
         Assert.Equal(TileType.Goal, Left(-1, 2).TileType);
+        Main.CurrentTileType = TileType.Portal;
+        Do("place 1 1", "take -1 -1");
+        Assert.Equal(TileType.Empty, Left(1, 1).TileType);
+        Assert.Equal(TileType.Empty, Right(1, 1).TileType);
     }
 
     [Fact]
