@@ -34,6 +34,8 @@ public class Main : Singleton<Main>
     {
         // Stops any turn loop still running before the boards are reloaded.
         StopAllCoroutines();
+        // The tray is reloaded with every tile, so the one the player was holding is let go.
+        CurrentTileType = TileType.Empty;
         Singleton<LevelEditor>.Instance.Load();
         InitGrid(leftGrid);
         InitGrid(rightGrid);

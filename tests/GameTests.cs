@@ -173,9 +173,10 @@ public class GameTests : IDisposable
     [Fact]
     public void ResetStopsTheLoopAndReloadsTheLevel()
     {
-        Do("tray 0 0", "place 1 0");
+        Do("tray 0 0", "place 1 0", "tray 1 0");
         scene.main.Play();
         Do("reset");
+        Assert.Equal(TileType.Empty, Main.CurrentTileType);
         Assert.False(Engine.Waiting);
         Assert.Equal(TileType.Empty, Left(1, 0).TileType);
         Assert.Equal(TileType.ChangeDirection_SW, Tray(0).TileType);
