@@ -36,7 +36,6 @@ public class Scene
     {
         this.folder = folder;
         Engine.NewScene();
-        Main.CurrentTileType = TileType.Empty;
         Application.isPlaying = true;
 
         gui = new GameObject("gui").AddComponent<GUIManager>();
