@@ -16,16 +16,14 @@ public class Tile : SpriteCell
         set
         {
             tileType = value;
-            var i = (int) tileType;
-            FrameIndex = i;
+            FrameIndex = (int) tileType;
             __UpdatePresentation (true);
         }
     }
 
     public override void __UpdatePresentation (bool forceUpdate)
     {
-        var i = (int) tileType;
-        frameIndex = i;
+        frameIndex = (int) tileType;
 
         // While the game is running, start nodes are drawn as frame 0 so they look blank.
         if ((tileType == TileType.StartNode_E ||
