@@ -189,7 +189,8 @@ public class DefaultGridBehaviour : GridBehaviour<PointyHexPoint>
                         AudioManager.PlayTurnNoise();
                         break;
                     case TileType.Rotate_ACW:
-                        robot.Direction = robot.Direction.Rotate60();                        AudioManager.PlayTurnNoise();
+                        robot.Direction = robot.Direction.Rotate60();
+                        AudioManager.PlayTurnNoise();
                         break;
 
                     case TileType.Portal:
